@@ -1,0 +1,15 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty component; the exit is handled by ActionButton.
+/// </summary>
+public class Exit : MonoBehaviour
+{
+	void Start()
+	{
+	}
+
+	void Update()
+	{
+	}
+}

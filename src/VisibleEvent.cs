@@ -1,0 +1,44 @@
+using UnityEngine;
+
+using System;
+using System.Runtime.CompilerServices;
+
+[AddComponentMenu("Norvalia/VisibleEvent")]
+public class VisibleEvent : MonoBehaviour
+{
+    public Action BecameVisibleEvent;
+    public Action BecameInvisibleEvent;
+
+    /// <summary>
+    /// Repeated calls share one component, so handlers added elsewhere stay attached.
+    /// </summary>
+    public static VisibleEvent Get(GameObject go)
+    {
+        VisibleEvent ve = go.GetComponent<VisibleEvent>();
+        if (ve == null)
+            ve = go.AddComponent<VisibleEvent>();
+
+        return ve;
+    }
+
+    void OnBecameVisible()
+    {
+        if( BecameVisibleEvent != null )
+            BecameVisibleEvent();
+    }
+
+    void OnBecameInvisible()
+    {
+        if (BecameInvisibleEvent != null)
+        {
+            // Exceptions from invisible handlers are swallowed. Visible handlers are not guarded.
+            try
+            {
+                BecameInvisibleEvent();
+            }
+            catch (Exception)
+            {
+            }
+        }
+    }
+}
