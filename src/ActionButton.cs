@@ -98,7 +98,7 @@ public class ActionButton : MonoBehaviour
 			{
 				m_State=State.Disappear;
 			}
-			if(other.tag=="Prince"&&_Prince.m_State==Prince.State.Idle&&m_State==State.Disappear)
+			if(other.tag=="Prince"&&_Prince.m_State==Prince.State.Control&&m_State==State.Disappear)
 			{
 				m_State=State.Appear;
 			}
@@ -122,7 +122,7 @@ public class ActionButton : MonoBehaviour
 		{
 			m_State=State.Disappear;
 		}
-		if(other.tag=="Action Range"&&_Prince.m_State==Prince.State.Idle&&m_State==State.Disappear)
+		if(other.tag=="Action Range"&&_Prince.m_State==Prince.State.Control&&m_State==State.Disappear)
 		{
 			m_State=State.Appear;
 		}

@@ -15,7 +15,7 @@ public class HorseReset : MonoBehaviour {
 	void OnBecameInvisible(){
 		
 		// The dirt and the button come back only when the prince is idle as the horse leaves view.
-		if(_prince.m_State == Prince.State.Idle){
+		if(_prince.m_State == Prince.State.Control){
 			m_ActionButton.Reset();
 			m_Dirty.SetActive(true);
 		}
