@@ -89,9 +89,25 @@ namespace UnityEngine
         public Component AddComponent(Type t)
         {
             Component c = (Component)Activator.CreateInstance(t);
+            Serialized(c);
             Attach(c);
             UnityHost.Added(c);
             return c;
+        }
+
+        /// <summary>As Unity's serializer does, a script's serialized arrays, lists and [Serializable] classes start empty, not null.</summary>
+        static void Serialized(object c)
+        {
+            for (Type t = c.GetType(); t != null && t.Assembly != typeof(GameObject).Assembly; t = t.BaseType)
+                foreach (var f in t.GetFields(System.Reflection.BindingFlags.DeclaredOnly | System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic))
+                {
+                    if (f.GetValue(c) != null || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false)) || f.IsDefined(typeof(NonSerializedAttribute), false)) continue;
+                    Type ft = f.FieldType;
+                    if (ft.IsArray) f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0));
+                    else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(c, Activator.CreateInstance(ft));
+                    else if (ft.IsClass && ft.IsDefined(typeof(SerializableAttribute), false) && !typeof(Object).IsAssignableFrom(ft) && ft.GetConstructor(Type.EmptyTypes) != null)
+                        f.SetValue(c, Activator.CreateInstance(ft));
+                }
         }
 
         public void SendMessage(string method, SendMessageOptions options) { UnityHost.Send(this, method, null, false, options); }
