@@ -130,6 +130,21 @@ public class KitchenTests : World
         UnityHost.Send(b.gameObject, trigger ? "OnTriggerEnter2D" : "OnCollisionEnter2D", trigger ? (object)a : new Collision2D(a));
     }
 
+    float landed = -1;
+    /// <summary>Steps frames with the ground (top at y -2.5) holding up the food; `landed` keeps the speed it hit it at.</summary>
+    void OnTheGround(float seconds)
+    {
+        for (double end = Time.time + seconds - 1e-4; Time.time < end;)
+        {
+            UnityHost.Frame();
+            Rigidbody2D body = pork.rigidbody2D;
+            if (body.transform.position.y >= -2.5f || body.velocity == Vector2.zero) continue;
+            if (landed < 0) { landed = body.velocity.magnitude; Meet(pork.collider2D, ground); }
+            body.transform.position = new Vector3(0, -2.5f, 0);
+            body.velocity = Vector2.zero;
+        }
+    }
+
     static int Clones(string name) { return Object.FindObjectsOfType<Transform>().Count(t => t.name == name + "(Clone)"); }
 
     [Fact]
@@ -179,5 +194,97 @@ public class KitchenTests : World
         Assert.Equal(0, Clones("Pig"));
         Assert.Equal(Prince.State.Control, prince.m_State);
         Assert.Equal(ActionButton.State.Disappear, bbq.m_ActionButton.m_State);
+    }
+
+    [Fact]
+    public void FatShowsTheWineAndTheCatReactsAsThePrinceWalksAwayWhileThePagesLoop()
+    {
+        Press(fat.m_ActionButton);
+        Assert.Equal("Fat", prince.GetComponent<Animator>().currentState);
+        Run(0.4f);
+        Assert.False(fat.m_Button.activeSelf || fat.m_Wine.activeSelf);
+        Run(0.2f);
+        Assert.True(fat.m_Wine.activeSelf);
+        Run(1);
+        Assert.True(fat.m_Button.activeSelf);
+        UnityHost.Send(prince.gameObject, "ActionEnd");
+        Animator cat = fat.m_Cat.GetComponent<Animator>();
+        Assert.Equal(0, cat.GetInteger("AnimState"));
+        // A finger held at the screen's left edge walks him left; the camera follows him.
+        FingerGestures.FingerDown(new Vector2(0, 384));
+        Assert.True(UnityHost.RunUntil(() => cat.GetInteger("AnimState") == 2, 2));
+        Assert.InRange(fat.transform.position.x - prince.transform.position.x, 2, 2.2f);
+        Assert.True(UnityHost.RunUntil(() => cat.GetInteger("AnimState") == 0, 6));
+        Assert.InRange(fat.transform.position.x - prince.transform.position.x, 20, 20.2f);
+        Assert.False(fat.m_Wine.activeSelf);
+        Assert.Equal(ActionButton.State.Disappear, fat.m_ActionButton.m_State);
+        Assert.Equal(-73.63f, kit.m_Page2.position.x, 2);
+        Assert.Equal(0, kit.m_Page1.position.x, 2);
+        Assert.True(UnityHost.RunUntil(() => kit.m_Page1.position.x < 0, 15));
+        Assert.Equal(-147.26f, kit.m_Page1.position.x, 2);
+        Assert.InRange(prince.transform.position.x, -73.8f, -73.6f);
+        Assert.True(Physics2D.GetIgnoreLayerCollision(8, 8));
+    }
+
+    [Fact]
+    public void SecondPressDropsTheHangingFoodOnlyWhileThePrinceIsInControl()
+    {
+        Tap(pork.gameObject);
+        Animator a = pork.GetComponent<Animator>();
+        Assert.True(a.enabled);
+        Assert.Equal("Shake", a.currentState);
+        Assert.Equal(1, Sounds("touch_pork"));
+        Run(2);
+        Assert.False(a.enabled);
+        Press(bbq.m_ActionButton);
+        Tap(pork.gameObject);
+        Assert.Equal(2, Sounds("touch_pork"));
+        Tap(pork.gameObject);
+        Assert.Equal(2, Sounds("touch_pork"));
+        Run(2.1f);
+        Assert.Equal("Prop", pork.tag);
+        Assert.True(pork.rigidbody2D.isKinematic);
+        Assert.Equal(Prince.State.Control, prince.m_State);
+        Tap(pork.gameObject);
+        Tap(pork.gameObject);
+        Assert.Equal(4, Sounds("touch_pork"));
+        Assert.Equal("Shake", pork.tag);
+        Assert.False(pork.rigidbody2D.isKinematic || a.enabled);
+        Run(0.5f);
+        Assert.True(pork.transform.position.y < 3);
+    }
+
+    [Fact]
+    public void FallingFoodHurtsThePrinceOnceLandsWithItsSoundFadesAndHangsAgainOutOfSight()
+    {
+        Tap(pork.gameObject);
+        Tap(pork.gameObject);
+        Collider2D food = pork.collider2D, body = prince.collider2D;
+        Assert.True(UnityHost.RunUntil(() => pork.transform.position.y < 1));
+        Meet(body, food);
+        Assert.Equal(Prince.State.Action, prince.m_State);
+        Assert.Equal("Ache", prince.GetComponent<Animator>().currentState);
+        Meet(body, food);
+        Assert.Equal(1, Sounds("human_ouch"));
+        Run(0.3f);
+        Assert.True(Physics2D.GetIgnoreCollision(food, body));
+        Run(0.7f);
+        Assert.Equal(Prince.State.Control, prince.m_State);
+        OnTheGround(1.5f);
+        Assert.Equal(1, Sounds("grass_down"));
+        Assert.Equal(Mathf.Clamp01(landed / 5), App.Mgr.MgrAudio.GetComponents<AudioSource>().Last().volume, 3);
+        OnTheGround(2.6f);
+        Assert.False(food.enabled);
+        Assert.True(pork.rigidbody2D.isKinematic);
+        Assert.Equal(0, pork.GetComponent<SpriteRenderer>().color.a, 3);
+        UnityHost.Send(pork.gameObject, "OnBecameInvisible");
+        Run(0.4f);
+        Assert.Equal(new Vector3(0, 4, 0), pork.transform.position);
+        Assert.Equal("Prop", pork.tag);
+        Assert.True(food.enabled);
+        Assert.False(Physics2D.GetIgnoreCollision(food, body));
+        Assert.Equal(1, pork.GetComponent<SpriteRenderer>().color.a, 3);
+        Tap(pork.gameObject);
+        Assert.Equal("Shake", pork.GetComponent<Animator>().currentState);
     }
 }
