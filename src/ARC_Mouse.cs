@@ -197,8 +197,8 @@ public class ARC_Mouse : MonoBehaviour
 			App.Mgr.MgrAudio.Play("mouse_touch",false,1.0f,1.0f);
 			App.Mgr.MgrTool.YieldMethod(delegate
 			{
-				// Digging lasts 5 s and then returns to DownIdle.
-				m_State=State.DownIdle;
+				// Digging lasts 5 s and then the mouse surfaces.
+				m_State=State.UpIdle;
 			},5.0f);
 		}
 	}

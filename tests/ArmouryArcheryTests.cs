@@ -1,0 +1,321 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class ArmouryArcheryTests : World
+{
+    GameObject prince, range;
+    Prince P { get { return prince.GetComponent<Prince>(); } }
+
+    // Loads the level in a paid edition (room open) as the game loads it; the host builds cameras,
+    // the prince with his action range, the scene manager with its CheckUnlock and the props.
+    T Load<T, TPrince>(string level, CheckUnlock.LevelType type, Action<T> props) where T : MgrScene where TPrince : Prince
+    {
+        T ms = null;
+        RegisterApp(ExportType.GooglePaid);
+        Clips("touch_blinking", "birds-forest_loop", "mouse_touch", "mouse_loop", "arrow_whizz", "arrow_hited", "horsewalk_loop");
+        UnityHost.LevelBuilder = name =>
+        {
+            Obj("Main Camera", null, "MainCamera").AddComponent<Camera>().transform.position = new Vector3(0, 0, -10);
+            Obj("UI Camera", null, "UICamera").AddComponent<Camera>().transform.position = new Vector3(0, 100, -10);
+            prince = Sprite("Prince"); prince.tag = "Prince";
+            prince.AddComponent<Animator>(); prince.AddComponent<BoxCollider2D>(); prince.AddComponent<TPrince>();
+            range = Obj("Action Range", prince, "Action Range"); range.AddComponent<BoxCollider2D>();
+            GameObject mgr = Obj("MS");
+            mgr.AddComponent<CheckUnlock>()._LevelType = type;
+            ms = mgr.AddComponent<T>();
+            typeof(T).GetField("m_Prince").SetValue(ms, prince);
+            props(ms);
+        };
+        Application.LoadLevel(level);
+        Run(0.1f);
+        return ms;
+    }
+
+    MS_ARM Armoury(Action<MS_ARM> props)
+    {
+        return Load<MS_ARM, ARM_Prince>("Armour", CheckUnlock.LevelType.Armour, m =>
+        {
+            m.m_Page1 = Sprite("Page1").transform; m.m_Page2 = Sprite("Page2", null, 59.6f).transform;
+            props(m);
+        });
+    }
+
+    MS_ARC Forest(Action<MS_ARC> props)
+    {
+        return Load<MS_ARC, ARC_Prince>("Archery", CheckUnlock.LevelType.Archery, arc =>
+        {
+            arc.m_BG = new MS_ARC.BG
+            {
+                m_BgNear1 = Sprite("Near1").transform, m_BgNear2 = Sprite("Near2", null, 49).transform,
+                m_BgMid1 = Sprite("Mid1").transform, m_BgMid2 = Sprite("Mid2", null, 49).transform,
+                m_BgFar1 = Sprite("Far1").transform, m_BgFar2 = Sprite("Far2", null, 49).transform,
+            };
+            props(arc);
+        });
+    }
+
+    static GameObject Sprite(string name, GameObject parent = null, float x = 0)
+    {
+        GameObject go = Obj(name, parent);
+        go.AddComponent<SpriteRenderer>();
+        go.transform.position = new Vector3(x, 0);
+        return go;
+    }
+
+    static GameObject Prefab(string name, Action<GameObject> add = null)
+    {
+        return UnityHost.Prefab(name, () => { GameObject go = Sprite(name); go.AddComponent<Animator>(); if (add != null) add(go); return go; });
+    }
+
+    static GameObject Find(string name) { return GameObject.Find(name + "(Clone)"); }
+
+    // A prop at x with its action button of this type.
+    static T Prop<T>(float x, ActionType type) where T : MonoBehaviour
+    {
+        GameObject go = Sprite(typeof(T).Name, null, x), b = Obj("Button", go);
+        b.AddComponent<UISprite>(); b.AddComponent<TweenScale>();
+        ActionButton ab = b.AddComponent<ActionButton>();
+        ab.m_ActionType = type;
+        T t = go.AddComponent<T>();
+        typeof(T).GetField("m_ActionButton").SetValue(t, ab);
+        return t;
+    }
+
+    // The prince stands in the button's range and a finger presses it; he walks there and acts.
+    GameObject Press(MonoBehaviour prop, string prefab)
+    {
+        GameObject b = prop.GetComponentInChildren<ActionButton>().gameObject;
+        UnityHost.Send(b, "OnTriggerStay2D", range.GetComponent<Collider2D>());
+        Tap(b);
+        Assert.True(UnityHost.RunUntil(() => Find(prefab) != null, 3));
+        Assert.Equal(prop.transform.position.x, prince.transform.position.x, 3);
+        return Find(prefab);
+    }
+
+    void PrinceBack(bool back)
+    {
+        Assert.Equal(back, prince.GetComponent<SpriteRenderer>().enabled);
+        Assert.Equal(back, prince.GetComponent<Collider2D>().enabled);
+        Assert.Equal(back, P.m_State == Prince.State.Control);
+    }
+
+    static ActionButton.State Button(MonoBehaviour prop) { return prop.GetComponentInChildren<ActionButton>().m_State; }
+
+    [Fact]
+    public void ShieldActionHidesShieldAndPrinceThenGivesThemBackAndPagesLoop()
+    {
+        DunPai d = null;
+        Prefab("DunPai");
+        MS_ARM arm = Armoury(m => { d = Prop<DunPai>(-1, ActionType.DunPai); d.m_Dun = Sprite("Dun", d.gameObject); d.m_AnimName = "DunPai"; d.m_AnimTime = 2; });
+        GameObject anim = Press(d, "DunPai");
+        Assert.True(prince.transform.localScale.x > 0); // walked left, faces right for the shield
+        Assert.Equal(d.transform, anim.transform.parent);
+        Assert.False(d.m_Dun.activeSelf);
+        PrinceBack(false);
+        Run(2);
+        Assert.True(d.m_Dun.activeSelf && anim == null);
+        PrinceBack(true);
+        Assert.Equal(ActionButton.State.Disappear, Button(d));
+        prince.transform.position = new Vector3(60, 0);
+        UnityHost.Frame();
+        Assert.Equal(119.2f, arm.m_Page1.position.x, 3);
+    }
+
+    [Fact]
+    public void HelmetRaisesThePrinceThenLowersHimAndGivesHimBack()
+    {
+        Head h = null;
+        Prefab("Head1");
+        Armoury(m => { h = Prop<Head>(1, ActionType.Head1); h.m_Head = Sprite("Helmet", h.gameObject); h.m_AnimName = "Head1"; h.m_AnimTime = 1; h.m_Delay1 = 0.5f; });
+        Animator a = prince.GetComponent<Animator>();
+        Press(h, "Head1");
+        Assert.Equal("Up1", a.currentState);
+        Assert.False(h.m_Head.activeSelf || a.GetBool("Down"));
+        PrinceBack(false);
+        Run(1);
+        Assert.True(h.m_Head.activeSelf && a.GetBool("Down"));
+        PrinceBack(true);
+        Assert.Equal(ActionButton.State.Disappear, Button(h));
+    }
+
+    void Finger(Vector3 world)
+    {
+        FingerGestures.FingersUp();
+        FingerGestures.FingerDown(Camera.main.WorldToScreenPoint(world));
+    }
+
+    [Fact]
+    public void ForestLayersWrapBothWaysAndMidAndFarFollowThePrince()
+    {
+        MS_ARC.BG bg = Forest(m => prince.transform.position = new Vector3(48.5f, 0)).m_BG;
+        Finger(new Vector3(52, 0));
+        Run(1.5f);
+        float walked = prince.transform.position.x - 48.5f;
+        Assert.True(walked > 1.5f);
+        Assert.Equal(98, bg.m_BgNear1.position.x, 3);
+        Assert.Equal(49, bg.m_BgNear2.position.x, 3);
+        Assert.Equal(49 + 0.2f * walked, bg.m_BgMid2.position.x, 1);
+        Assert.Equal(49 + 0.5f * walked, bg.m_BgFar2.position.x, 1);
+        Assert.Equal(98 + 0.2f * walked, bg.m_BgMid1.position.x, 1);
+        Assert.Equal(98 + 0.5f * walked, bg.m_BgFar1.position.x, 1);
+        Finger(new Vector3(40, 0));
+        Run(1.5f);
+        Assert.Equal(0, bg.m_BgNear1.position.x, 3);
+        Assert.Equal(49, bg.m_BgNear2.position.x, 3);
+    }
+
+    [Fact]
+    public void MouseDigsWithItsTrailSurfacesGoesDownAndResetsOutOfSight()
+    {
+        ARC_Mouse mouse = null;
+        GameObject road = UnityHost.Prefab("Road", () => Sprite("Road"));
+        Forest(m =>
+        {
+            prince.transform.position = new Vector3(-3, 0);
+            GameObject go = Sprite("Mouse", m.m_BG.m_BgNear1.gameObject, 1);
+            go.AddComponent<Animator>();
+            mouse = go.AddComponent<ARC_Mouse>();
+            mouse.m_Road = road; mouse.m_StartHole = Sprite("StartHole", null, 1);
+            mouse.m_MoveRoad = Sprite("MoveRoad", go); mouse.m_Hole = Sprite("Hole", go); mouse.m_Hole2 = Sprite("Hole2", go);
+            mouse.m_Page1 = m.m_BG.m_BgNear1; mouse.m_Page2 = m.m_BG.m_BgNear2;
+        });
+        Func<int> trail = () => UnityEngine.Object.FindObjectsOfType<SpriteRenderer>().Count(r => r.name == "Road(Clone)");
+        Animator a = mouse.GetComponent<Animator>();
+        UnityHost.Send(mouse.gameObject, "OnClick");
+        Run(4.9f);
+        Assert.Equal(ARC_Mouse.State.WalkDown, mouse.m_State);
+        Assert.InRange(trail(), 9, 30);
+        Assert.True(mouse.transform.position.x > 14);
+        Assert.Contains("sound mouse_loop", UnityHost.Notes);
+        Run(0.2f);
+        Assert.Equal(ARC_Mouse.State.UpIdle, mouse.m_State);
+        Assert.True(mouse.m_Hole.activeSelf && mouse.m_Hole.transform.parent == null);
+        Assert.True(UnityHost.RunUntil(() => mouse.m_State == ARC_Mouse.State.Down, 7));
+        Assert.Equal(new[] { "Idle2", "Walk", "Down" }, a.played.Skip(a.played.Count - 3));
+        UnityHost.Send(mouse.gameObject, "End"); // the Down clip's last event
+        Assert.True(mouse.m_State == ARC_Mouse.State.WaitEnd && mouse.m_Hole2.activeSelf);
+        UnityHost.Send(mouse.gameObject, "OnBecameInvisible"); // out of view ahead of the prince: kept
+        Assert.Equal(ARC_Mouse.State.WaitEnd, mouse.m_State);
+        prince.transform.position = new Vector3(40, 0);
+        UnityHost.Send(mouse.gameObject, "OnBecameInvisible");
+        Run(0.1f);
+        Assert.Equal(ARC_Mouse.State.DownIdle, mouse.m_State);
+        Assert.Equal(0, trail());
+        Assert.False(mouse.m_Hole.activeSelf || mouse.m_Hole2.activeSelf || mouse.m_MoveRoad.activeSelf);
+    }
+
+    [Fact]
+    public void BowActionShootsAnArrowAndGivesBackPrinceBowArrowAndButton()
+    {
+        SheJianRoot r = null;
+        GameObject arrow = UnityHost.Prefab("Arrow", () => Sprite("Arrow"));
+        Prefab("QuGong", g => g.AddComponent<SheJian>());
+        Forest(m =>
+        {
+            r = Prop<SheJianRoot>(1, ActionType.SheJIan);
+            r.m_Jian = Sprite("Arrow0", r.gameObject); r.m_Gong = Sprite("Bow", r.gameObject); r.m_Jian2 = arrow;
+            r.m_Jian1 = Sprite("Arrow1", r.gameObject); r.m_Jian1.AddComponent<Animator>(); r.m_Jian1.SetActive(false);
+        });
+        GameObject qg = Press(r, "QuGong");
+        PrinceBack(false);
+        Assert.InRange(qg.GetComponent<Animator>().GetInteger("State"), 1, 5);
+        foreach (string e in new[] { "Anim_Gong", "Anim_Jian", "Anim_SheJian1", "Anim_SheJin2" }) UnityHost.Send(qg, e);
+        Assert.False(r.m_Gong.activeSelf || r.m_Jian.activeSelf);
+        Assert.Equal("Shoot", r.m_Jian1.GetComponent<Animator>().currentState);
+        GameObject shot = Find("Arrow");
+        Assert.Equal(r.transform, shot.transform.parent);
+        Run(0.4f);
+        Assert.InRange(shot.transform.localPosition.x, 6.2f, 6.9f);
+        Assert.Contains("sound arrow_hited", UnityHost.Notes);
+        UnityHost.Send(shot, "OnBecameInvisible");
+        UnityHost.Send(qg, "Anim_End");
+        Run(0.1f);
+        Assert.True(shot == null && qg == null);
+        Assert.True(r.m_Gong.activeSelf && r.m_Jian.activeSelf && !r.m_Jian1.activeSelf);
+        PrinceBack(true);
+        Assert.Equal(ActionButton.State.Disappear, Button(r));
+    }
+
+    [Fact]
+    public void SwordPullPlaysAVariantForItsTimeThenRestoresHelperPrinceAndSword()
+    {
+        LianJian l = null;
+        foreach (string n in new[] { "QuJian", "LianJian1", "LianJian2", "LianJian3" }) Prefab(n);
+        Forest(m =>
+        {
+            l = Prop<LianJian>(1, ActionType.LianJian);
+            l.m_Jian = Sprite("Sword", l.gameObject); l.m_Jian2 = Sprite("Sword2", l.gameObject); l.m_WuQiJia = Sprite("Rack", l.gameObject);
+            l.m_SuiCong = Sprite("Helper", l.gameObject); l.m_SuiCong.AddComponent<Animator>();
+        });
+        Press(l, "QuJian");
+        Assert.Equal(-1, l.m_SuiCong.transform.localScale.x);
+        PrinceBack(false);
+        Run(0.85f);
+        Assert.False(l.m_Jian.activeSelf);
+        Assert.True(UnityHost.RunUntil(() => Find("QuJian") == null, 1));
+        GameObject v = Enumerable.Range(1, 3).Select(i => Find("LianJian" + i)).Single(g => g != null);
+        string name = v.name;
+        Assert.False(l.m_SuiCong.activeSelf);
+        Run(name == "LianJian2(Clone)" ? 1.7f : 1.5f);
+        PrinceBack(false);
+        Run(0.15f);
+        Assert.True(l.m_SuiCong.activeSelf && v == null);
+        PrinceBack(true);
+        Assert.Equal(name == "LianJian1(Clone)", l.m_Jian2.activeSelf);
+        Run(3.4f);
+        Assert.True(l.m_Jian.activeSelf && !l.m_Jian2.activeSelf);
+        Assert.Equal(ActionButton.State.Disappear, Button(l));
+    }
+
+    [Fact]
+    public void RideSteersByTouchUntilOutRangeThenWaitsForBothHorsesOutOfView()
+    {
+        HorseRoot h = null;
+        GameObject target = null, edge = null;
+        Prefab("Horse");
+        Forest(m =>
+        {
+            GameObject.Find("Main Camera").AddComponent<CameraFollow>().m_Target = prince.transform;
+            h = Prop<HorseRoot>(1, ActionType.Horse);
+            target = Sprite("HorseTarget", null, 3);
+            h.m_HorseTarget = target; h.m_Visible = target.GetComponent<SpriteRenderer>(); h.m_SceneHorse = Sprite("SceneHorse", null, 3);
+            edge = Obj("Edge", null, "Out Range"); edge.AddComponent<BoxCollider2D>().isTrigger = true;
+        });
+        UnityEngine.Random.InitState(1); // the horse plays Up (mount and ride), not Jump
+        GameObject horse = Press(h, "Horse");
+        Assert.Equal("Up", horse.GetComponent<Animator>().currentState);
+        Assert.False(h.m_SceneHorse.activeSelf);
+        UnityHost.Send(h.gameObject, "Anim_ChangeCharacter"); // the horse clips' events, for HorseRoot
+        Run(0.85f);
+        Assert.Equal(HorseRoot.State.Control, h.m_State);
+        Assert.Equal(target.transform, prince.transform.parent);
+        Finger(target.transform.position + new Vector3(3, 0));
+        Run(1);
+        Assert.True(target.transform.position.x > 4.5f);
+        Assert.Equal(h.m_Speed, P.m_Speed);
+        Assert.Contains("sound horsewalk_loop", UnityHost.Notes);
+        UnityHost.Send(target, "OnTriggerEnter2D", edge.GetComponent<Collider2D>());
+        Assert.Equal(HorseRoot.State.LostControl, h.m_State);
+        Assert.Equal("Down", horse.GetComponent<Animator>().currentState);
+        float x = target.transform.position.x;
+        Run(0.6f);
+        Assert.Equal(x, target.transform.position.x);
+        Assert.Null(prince.transform.parent);
+        Assert.False(App.Mgr.MgrAudio.IsPlaying("horsewalk_loop"));
+        foreach (string e in new[] { "Anim_HorseAppear", "Anim_HorseEnd" }) UnityHost.Send(h.gameObject, e);
+        FingerGestures.FingersUp();
+        Run(0.1f);
+        Assert.True(h.m_SceneHorse.activeSelf && horse == null);
+        PrinceBack(true);
+        UnityHost.Send(h.m_SceneHorse, "OnBecameInvisible"); // the ridden horse is still in view
+        Assert.Equal(HorseRoot.State.LostControl, h.m_State);
+        prince.transform.position = new Vector3(-40, 0);
+        Run(0.1f);
+        UnityHost.Send(target, "OnBecameInvisible");
+        Assert.Equal(HorseRoot.State.Wait, h.m_State);
+        Assert.Equal(3, target.transform.position.x);
+        Assert.Equal(ActionButton.State.Disappear, Button(h));
+    }
+}
