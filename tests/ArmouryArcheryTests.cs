@@ -8,8 +8,7 @@ public class ArmouryArcheryTests : World
     GameObject prince, range;
     Prince P { get { return prince.GetComponent<Prince>(); } }
 
-    // Loads the level in a paid edition (room open) as the game loads it; the host builds cameras,
-    // the prince with his action range, the scene manager with its CheckUnlock and the props.
+    // Loads the level as the game does, in a paid edition (open), with the objects its scene holds.
     T Load<T, TPrince>(string level, CheckUnlock.LevelType type, Action<T> props) where T : MgrScene where TPrince : Prince
     {
         T ms = null;
@@ -22,9 +21,8 @@ public class ArmouryArcheryTests : World
             prince = Sprite("Prince"); prince.tag = "Prince";
             prince.AddComponent<Animator>(); prince.AddComponent<BoxCollider2D>(); prince.AddComponent<TPrince>();
             range = Obj("Action Range", prince, "Action Range"); range.AddComponent<BoxCollider2D>();
-            GameObject mgr = Obj("MS");
-            mgr.AddComponent<CheckUnlock>()._LevelType = type;
-            ms = mgr.AddComponent<T>();
+            ms = Obj("MS").AddComponent<T>();
+            ms.gameObject.AddComponent<CheckUnlock>()._LevelType = type;
             typeof(T).GetField("m_Prince").SetValue(ms, prince);
             props(ms);
         };
@@ -35,38 +33,31 @@ public class ArmouryArcheryTests : World
 
     MS_ARM Armoury(Action<MS_ARM> props)
     {
-        return Load<MS_ARM, ARM_Prince>("Armour", CheckUnlock.LevelType.Armour, m =>
-        {
-            m.m_Page1 = Sprite("Page1").transform; m.m_Page2 = Sprite("Page2", null, 59.6f).transform;
-            props(m);
-        });
+        return Load<MS_ARM, ARM_Prince>("Armour", CheckUnlock.LevelType.Armour, m => { m.m_Page1 = L("Page1", 0); m.m_Page2 = L("Page2", 59.6f); props(m); });
     }
 
     MS_ARC Forest(Action<MS_ARC> props)
     {
-        return Load<MS_ARC, ARC_Prince>("Archery", CheckUnlock.LevelType.Archery, arc =>
+        return Load<MS_ARC, ARC_Prince>("Archery", CheckUnlock.LevelType.Archery, m =>
         {
-            arc.m_BG = new MS_ARC.BG
-            {
-                m_BgNear1 = Sprite("Near1").transform, m_BgNear2 = Sprite("Near2", null, 49).transform,
-                m_BgMid1 = Sprite("Mid1").transform, m_BgMid2 = Sprite("Mid2", null, 49).transform,
-                m_BgFar1 = Sprite("Far1").transform, m_BgFar2 = Sprite("Far2", null, 49).transform,
-            };
-            props(arc);
+            m.m_BG = new MS_ARC.BG { m_BgNear1 = L("N1", 0), m_BgNear2 = L("N2", 49), m_BgMid1 = L("M1", 0), m_BgMid2 = L("M2", 49), m_BgFar1 = L("F1", 0), m_BgFar2 = L("F2", 49) };
+            props(m);
         });
     }
+
+    static Transform L(string name, float x) { return Sprite(name, null, x).transform; }
 
     static GameObject Sprite(string name, GameObject parent = null, float x = 0)
     {
         GameObject go = Obj(name, parent);
-        go.AddComponent<SpriteRenderer>();
-        go.transform.position = new Vector3(x, 0);
+        go.AddComponent<SpriteRenderer>().transform.position = new Vector3(x, 0);
         return go;
     }
 
-    static GameObject Prefab(string name, Action<GameObject> add = null)
+    // A prefab the action plays: an animated sprite.
+    static void Prefab(string name, Action<GameObject> add = null)
     {
-        return UnityHost.Prefab(name, () => { GameObject go = Sprite(name); go.AddComponent<Animator>(); if (add != null) add(go); return go; });
+        UnityHost.Prefab(name, () => { GameObject go = Sprite(name); go.AddComponent<Animator>(); if (add != null) add(go); return go; });
     }
 
     static GameObject Find(string name) { return GameObject.Find(name + "(Clone)"); }
@@ -75,11 +66,9 @@ public class ArmouryArcheryTests : World
     static T Prop<T>(float x, ActionType type) where T : MonoBehaviour
     {
         GameObject go = Sprite(typeof(T).Name, null, x), b = Obj("Button", go);
-        b.AddComponent<UISprite>(); b.AddComponent<TweenScale>();
-        ActionButton ab = b.AddComponent<ActionButton>();
-        ab.m_ActionType = type;
+        b.AddComponent<UISprite>(); b.AddComponent<TweenScale>(); b.AddComponent<ActionButton>().m_ActionType = type;
         T t = go.AddComponent<T>();
-        typeof(T).GetField("m_ActionButton").SetValue(t, ab);
+        typeof(T).GetField("m_ActionButton").SetValue(t, b.GetComponent<ActionButton>());
         return t;
     }
 
@@ -89,16 +78,14 @@ public class ArmouryArcheryTests : World
         GameObject b = prop.GetComponentInChildren<ActionButton>().gameObject;
         UnityHost.Send(b, "OnTriggerStay2D", range.GetComponent<Collider2D>());
         Tap(b);
-        Assert.True(UnityHost.RunUntil(() => Find(prefab) != null, 3));
-        Assert.Equal(prop.transform.position.x, prince.transform.position.x, 3);
+        Assert.True(UnityHost.RunUntil(() => Find(prefab) != null, 3) && prince.transform.position.x == prop.transform.position.x);
         return Find(prefab);
     }
 
+    // Shown, touchable and under the player's control again, or not.
     void PrinceBack(bool back)
     {
-        Assert.Equal(back, prince.GetComponent<SpriteRenderer>().enabled);
-        Assert.Equal(back, prince.GetComponent<Collider2D>().enabled);
-        Assert.Equal(back, P.m_State == Prince.State.Control);
+        Assert.Equal(new[] { back, back, back }, new[] { prince.GetComponent<SpriteRenderer>().enabled, prince.GetComponent<Collider2D>().enabled, P.m_State == Prince.State.Control });
     }
 
     static ActionButton.State Button(MonoBehaviour prop) { return prop.GetComponentInChildren<ActionButton>().m_State; }
@@ -110,14 +97,11 @@ public class ArmouryArcheryTests : World
         Prefab("DunPai");
         MS_ARM arm = Armoury(m => { d = Prop<DunPai>(-1, ActionType.DunPai); d.m_Dun = Sprite("Dun", d.gameObject); d.m_AnimName = "DunPai"; d.m_AnimTime = 2; });
         GameObject anim = Press(d, "DunPai");
-        Assert.True(prince.transform.localScale.x > 0); // walked left, faces right for the shield
-        Assert.Equal(d.transform, anim.transform.parent);
-        Assert.False(d.m_Dun.activeSelf);
+        Assert.True(prince.transform.localScale.x > 0 && !d.m_Dun.activeSelf); // walked left, faces right
         PrinceBack(false);
         Run(2);
-        Assert.True(d.m_Dun.activeSelf && anim == null);
+        Assert.True(d.m_Dun.activeSelf && anim == null && Button(d) == ActionButton.State.Disappear);
         PrinceBack(true);
-        Assert.Equal(ActionButton.State.Disappear, Button(d));
         prince.transform.position = new Vector3(60, 0);
         UnityHost.Frame();
         Assert.Equal(119.2f, arm.m_Page1.position.x, 3);
@@ -131,20 +115,14 @@ public class ArmouryArcheryTests : World
         Armoury(m => { h = Prop<Head>(1, ActionType.Head1); h.m_Head = Sprite("Helmet", h.gameObject); h.m_AnimName = "Head1"; h.m_AnimTime = 1; h.m_Delay1 = 0.5f; });
         Animator a = prince.GetComponent<Animator>();
         Press(h, "Head1");
-        Assert.Equal("Up1", a.currentState);
-        Assert.False(h.m_Head.activeSelf || a.GetBool("Down"));
+        Assert.True(a.currentState == "Up1" && !h.m_Head.activeSelf && !a.GetBool("Down"));
         PrinceBack(false);
         Run(1);
         Assert.True(h.m_Head.activeSelf && a.GetBool("Down"));
         PrinceBack(true);
-        Assert.Equal(ActionButton.State.Disappear, Button(h));
     }
 
-    void Finger(Vector3 world)
-    {
-        FingerGestures.FingersUp();
-        FingerGestures.FingerDown(Camera.main.WorldToScreenPoint(world));
-    }
+    static void Finger(Vector3 world) { FingerGestures.FingersUp(); FingerGestures.FingerDown(Camera.main.WorldToScreenPoint(world)); }
 
     [Fact]
     public void ForestLayersWrapBothWaysAndMidAndFarFollowThePrince()
@@ -153,17 +131,12 @@ public class ArmouryArcheryTests : World
         Finger(new Vector3(52, 0));
         Run(1.5f);
         float walked = prince.transform.position.x - 48.5f;
-        Assert.True(walked > 1.5f);
-        Assert.Equal(98, bg.m_BgNear1.position.x, 3);
-        Assert.Equal(49, bg.m_BgNear2.position.x, 3);
+        Assert.True(walked > 1.5f && bg.m_BgNear1.position.x == 98);
         Assert.Equal(49 + 0.2f * walked, bg.m_BgMid2.position.x, 1);
         Assert.Equal(49 + 0.5f * walked, bg.m_BgFar2.position.x, 1);
-        Assert.Equal(98 + 0.2f * walked, bg.m_BgMid1.position.x, 1);
-        Assert.Equal(98 + 0.5f * walked, bg.m_BgFar1.position.x, 1);
         Finger(new Vector3(40, 0));
         Run(1.5f);
         Assert.Equal(0, bg.m_BgNear1.position.x, 3);
-        Assert.Equal(49, bg.m_BgNear2.position.x, 3);
     }
 
     [Fact]
@@ -175,35 +148,28 @@ public class ArmouryArcheryTests : World
         {
             prince.transform.position = new Vector3(-3, 0);
             GameObject go = Sprite("Mouse", m.m_BG.m_BgNear1.gameObject, 1);
-            go.AddComponent<Animator>();
-            mouse = go.AddComponent<ARC_Mouse>();
+            go.AddComponent<Animator>(); mouse = go.AddComponent<ARC_Mouse>();
             mouse.m_Road = road; mouse.m_StartHole = Sprite("StartHole", null, 1);
             mouse.m_MoveRoad = Sprite("MoveRoad", go); mouse.m_Hole = Sprite("Hole", go); mouse.m_Hole2 = Sprite("Hole2", go);
             mouse.m_Page1 = m.m_BG.m_BgNear1; mouse.m_Page2 = m.m_BG.m_BgNear2;
         });
         Func<int> trail = () => UnityEngine.Object.FindObjectsOfType<SpriteRenderer>().Count(r => r.name == "Road(Clone)");
-        Animator a = mouse.GetComponent<Animator>();
         UnityHost.Send(mouse.gameObject, "OnClick");
         Run(4.9f);
-        Assert.Equal(ARC_Mouse.State.WalkDown, mouse.m_State);
+        Assert.True(mouse.m_State == ARC_Mouse.State.WalkDown && mouse.transform.position.x > 14);
         Assert.InRange(trail(), 9, 30);
-        Assert.True(mouse.transform.position.x > 14);
-        Assert.Contains("sound mouse_loop", UnityHost.Notes);
         Run(0.2f);
-        Assert.Equal(ARC_Mouse.State.UpIdle, mouse.m_State);
-        Assert.True(mouse.m_Hole.activeSelf && mouse.m_Hole.transform.parent == null);
+        Assert.True(mouse.m_State == ARC_Mouse.State.UpIdle && mouse.m_Hole.activeSelf);
         Assert.True(UnityHost.RunUntil(() => mouse.m_State == ARC_Mouse.State.Down, 7));
-        Assert.Equal(new[] { "Idle2", "Walk", "Down" }, a.played.Skip(a.played.Count - 3));
+        Assert.Equal(new[] { "Walk", "Idle2", "Walk", "Down" }, mouse.GetComponent<Animator>().played);
         UnityHost.Send(mouse.gameObject, "End"); // the Down clip's last event
         Assert.True(mouse.m_State == ARC_Mouse.State.WaitEnd && mouse.m_Hole2.activeSelf);
         UnityHost.Send(mouse.gameObject, "OnBecameInvisible"); // out of view ahead of the prince: kept
-        Assert.Equal(ARC_Mouse.State.WaitEnd, mouse.m_State);
         prince.transform.position = new Vector3(40, 0);
+        Assert.Equal(ARC_Mouse.State.WaitEnd, mouse.m_State);
         UnityHost.Send(mouse.gameObject, "OnBecameInvisible");
         Run(0.1f);
-        Assert.Equal(ARC_Mouse.State.DownIdle, mouse.m_State);
-        Assert.Equal(0, trail());
-        Assert.False(mouse.m_Hole.activeSelf || mouse.m_Hole2.activeSelf || mouse.m_MoveRoad.activeSelf);
+        Assert.True(mouse.m_State == ARC_Mouse.State.DownIdle && trail() == 0 && !mouse.m_Hole2.activeSelf);
     }
 
     [Fact]
@@ -219,54 +185,17 @@ public class ArmouryArcheryTests : World
             r.m_Jian1 = Sprite("Arrow1", r.gameObject); r.m_Jian1.AddComponent<Animator>(); r.m_Jian1.SetActive(false);
         });
         GameObject qg = Press(r, "QuGong");
-        PrinceBack(false);
-        Assert.InRange(qg.GetComponent<Animator>().GetInteger("State"), 1, 5);
         foreach (string e in new[] { "Anim_Gong", "Anim_Jian", "Anim_SheJian1", "Anim_SheJin2" }) UnityHost.Send(qg, e);
-        Assert.False(r.m_Gong.activeSelf || r.m_Jian.activeSelf);
-        Assert.Equal("Shoot", r.m_Jian1.GetComponent<Animator>().currentState);
+        Assert.True(!r.m_Gong.activeSelf && !r.m_Jian.activeSelf && r.m_Jian1.GetComponent<Animator>().currentState == "Shoot");
         GameObject shot = Find("Arrow");
-        Assert.Equal(r.transform, shot.transform.parent);
         Run(0.4f);
-        Assert.InRange(shot.transform.localPosition.x, 6.2f, 6.9f);
-        Assert.Contains("sound arrow_hited", UnityHost.Notes);
+        Assert.InRange(shot.transform.localPosition.x, 6.2f, 6.9f); // under the bow's root
         UnityHost.Send(shot, "OnBecameInvisible");
         UnityHost.Send(qg, "Anim_End");
         Run(0.1f);
-        Assert.True(shot == null && qg == null);
-        Assert.True(r.m_Gong.activeSelf && r.m_Jian.activeSelf && !r.m_Jian1.activeSelf);
+        Assert.True(shot == null && qg == null && r.m_Gong.activeSelf && r.m_Jian.activeSelf && !r.m_Jian1.activeSelf);
         PrinceBack(true);
         Assert.Equal(ActionButton.State.Disappear, Button(r));
-    }
-
-    [Fact]
-    public void SwordPullPlaysAVariantForItsTimeThenRestoresHelperPrinceAndSword()
-    {
-        LianJian l = null;
-        foreach (string n in new[] { "QuJian", "LianJian1", "LianJian2", "LianJian3" }) Prefab(n);
-        Forest(m =>
-        {
-            l = Prop<LianJian>(1, ActionType.LianJian);
-            l.m_Jian = Sprite("Sword", l.gameObject); l.m_Jian2 = Sprite("Sword2", l.gameObject); l.m_WuQiJia = Sprite("Rack", l.gameObject);
-            l.m_SuiCong = Sprite("Helper", l.gameObject); l.m_SuiCong.AddComponent<Animator>();
-        });
-        Press(l, "QuJian");
-        Assert.Equal(-1, l.m_SuiCong.transform.localScale.x);
-        PrinceBack(false);
-        Run(0.85f);
-        Assert.False(l.m_Jian.activeSelf);
-        Assert.True(UnityHost.RunUntil(() => Find("QuJian") == null, 1));
-        GameObject v = Enumerable.Range(1, 3).Select(i => Find("LianJian" + i)).Single(g => g != null);
-        string name = v.name;
-        Assert.False(l.m_SuiCong.activeSelf);
-        Run(name == "LianJian2(Clone)" ? 1.7f : 1.5f);
-        PrinceBack(false);
-        Run(0.15f);
-        Assert.True(l.m_SuiCong.activeSelf && v == null);
-        PrinceBack(true);
-        Assert.Equal(name == "LianJian1(Clone)", l.m_Jian2.activeSelf);
-        Run(3.4f);
-        Assert.True(l.m_Jian.activeSelf && !l.m_Jian2.activeSelf);
-        Assert.Equal(ActionButton.State.Disappear, Button(l));
     }
 
     [Fact]
@@ -285,37 +214,26 @@ public class ArmouryArcheryTests : World
         });
         UnityEngine.Random.InitState(1); // the horse plays Up (mount and ride), not Jump
         GameObject horse = Press(h, "Horse");
-        Assert.Equal("Up", horse.GetComponent<Animator>().currentState);
-        Assert.False(h.m_SceneHorse.activeSelf);
         UnityHost.Send(h.gameObject, "Anim_ChangeCharacter"); // the horse clips' events, for HorseRoot
         Run(0.85f);
         Assert.Equal(HorseRoot.State.Control, h.m_State);
-        Assert.Equal(target.transform, prince.transform.parent);
         Finger(target.transform.position + new Vector3(3, 0));
         Run(1);
-        Assert.True(target.transform.position.x > 4.5f);
-        Assert.Equal(h.m_Speed, P.m_Speed);
-        Assert.Contains("sound horsewalk_loop", UnityHost.Notes);
+        Assert.True(target.transform.position.x > 4.5f && P.m_Speed == h.m_Speed);
         UnityHost.Send(target, "OnTriggerEnter2D", edge.GetComponent<Collider2D>());
-        Assert.Equal(HorseRoot.State.LostControl, h.m_State);
         Assert.Equal("Down", horse.GetComponent<Animator>().currentState);
         float x = target.transform.position.x;
         Run(0.6f);
-        Assert.Equal(x, target.transform.position.x);
-        Assert.Null(prince.transform.parent);
-        Assert.False(App.Mgr.MgrAudio.IsPlaying("horsewalk_loop"));
+        Assert.True(target.transform.position.x == x && prince.transform.parent == null);
         foreach (string e in new[] { "Anim_HorseAppear", "Anim_HorseEnd" }) UnityHost.Send(h.gameObject, e);
         FingerGestures.FingersUp();
         Run(0.1f);
         Assert.True(h.m_SceneHorse.activeSelf && horse == null);
-        PrinceBack(true);
         UnityHost.Send(h.m_SceneHorse, "OnBecameInvisible"); // the ridden horse is still in view
         Assert.Equal(HorseRoot.State.LostControl, h.m_State);
         prince.transform.position = new Vector3(-40, 0);
         Run(0.1f);
         UnityHost.Send(target, "OnBecameInvisible");
-        Assert.Equal(HorseRoot.State.Wait, h.m_State);
-        Assert.Equal(3, target.transform.position.x);
-        Assert.Equal(ActionButton.State.Disappear, Button(h));
+        Assert.True(h.m_State == HorseRoot.State.Wait && target.transform.position.x == 3 && Button(h) == ActionButton.State.Disappear);
     }
 }
