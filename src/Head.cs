@@ -28,7 +28,8 @@ public class Head : MonoBehaviour {
                 App.Mgr.MgrTool.YieldMethod(delegate
                 {
                     m_Head.SetActive(true);
-                    _Prince.ActionEnd();
+                    // The prince's sprite is re-enabled here in case the animation hid it.
+                    _Prince.GetComponent<SpriteRenderer>().enabled = true;
                     _PrinceAnim.SetBool("Down", true);
                     m_ActionButton.Reset();
                     App.Mgr.MgrPrefab.Unload(go);

@@ -118,7 +118,8 @@ public class ArmouryArcheryTests : World
         Assert.True(a.currentState == "Up1" && !h.m_Head.activeSelf && !a.GetBool("Down"));
         PrinceBack(false);
         Run(1);
-        Assert.True(h.m_Head.activeSelf && a.GetBool("Down"));
+        Assert.True(h.m_Head.activeSelf && a.GetBool("Down") && prince.GetComponent<SpriteRenderer>().enabled);
+        UnityHost.Send(prince, "ActionEnd");   // the prince's Down clip ends the action
         PrinceBack(true);
     }
 
