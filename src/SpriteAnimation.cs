@@ -126,7 +126,7 @@ public class SpriteAnimation : MonoBehaviour
                         {
                             Stop();
                         }
-                        _Index = m_StartFrame;
+                        _Index = _SpriteNames.Count - 1;
                         _Active = m_Loop;
                     }     
                 }

@@ -243,6 +243,9 @@ public class ExtrasTests : World
         back.Play(false);
         Assert.Equal(new[] { "run2", "run1", "run0" }, Watch(back, 30));
         Assert.False(back.m_IsPlaying);
+        SpriteAnimation loop = Frames(s => s.m_AutoPlay = false);
+        loop.Play(false);
+        Assert.Equal(new[] { "run2", "run1", "run0", "run2", "run1" }, Watch(loop, 28));
     }
 
     static float[] Fields(Rect r) { return new[] { r.x, r.y, r.width, r.height }.Select(f => (float)System.Math.Round(f, 4)).ToArray(); }
