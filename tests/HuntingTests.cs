@@ -271,4 +271,32 @@ public class HuntingTests : World
         UnityHost.Send(Ending().gameObject, "OnClick");
         Assert.True(UnityHost.RunUntil(() => Application.loadedLevelName == "Title", 0.5f));
     }
+
+    [Fact]
+    public void ParticlesTakeTheSpritesSorting()
+    {
+        GameObject go = Obj("Sparks");
+        SpriteRenderer sprite = go.AddComponent<SpriteRenderer>();
+        sprite.sortingLayerID = 3;
+        sprite.sortingOrder = 42;
+        go.AddComponent<ParticleSystem>();
+        ParticleSystemRenderer particles = go.AddComponent<ParticleSystemRenderer>();
+        go.AddComponent<ParticleDepth>();
+        UnityHost.Frame();
+        Assert.Equal(new[] { 3, 42 }, new[] { particles.sortingLayerID, particles.sortingOrder });
+    }
+
+    [Fact]
+    public void CloudsDriftRightAndWrapToTheLeftEdge()
+    {
+        CloudMove cloud = Obj("Cloud").AddComponent<CloudMove>();
+        cloud.m_MoveWidth = 10;
+        cloud.m_MinSpeed = cloud.m_MaxSpeed = 2;
+        cloud.transform.localPosition = new Vector3(3, 1, 5);
+        Run(0.5f);
+        Assert.Equal(4, cloud.transform.localPosition.x, 1);
+        Run(0.6f);
+        Vector3 p = cloud.transform.localPosition;
+        Assert.True(p.x > -5 && p.x < -4.7f && p.y == 1 && p.z == 0);
+    }
 }

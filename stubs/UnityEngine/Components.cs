@@ -62,7 +62,12 @@ namespace UnityEngine
         public Color color = Color.white;
     }
 
-    public class ParticleSystem : Component { }
+    public class ParticleSystem : Component
+    {
+        public new Renderer renderer { get { return GetComponent<ParticleSystemRenderer>(); } }
+    }
+
+    public class ParticleSystemRenderer : Renderer { }
 
     public class Collider2D : Behaviour
     {
