@@ -87,7 +87,7 @@ public class ExtrasTests : World
     static QuitApp Back(QuitApp.BackType type)
     {
         QuitApp q = null;
-        UnityHost.Scene(() => typeof(QuitApp).GetField("_BackType", (System.Reflection.BindingFlags)36).SetValue(q = Obj("Back").AddComponent<QuitApp>(), type));
+        UnityHost.Scene(() => typeof(QuitApp).GetField("_BackType", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(q = Obj("Back").AddComponent<QuitApp>(), type));
         return q;
     }
 
