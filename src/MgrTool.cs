@@ -41,6 +41,7 @@ public class MgrTool : MonoBehaviour
 
 	private IEnumerator IE_RandomMethod(GameObject owner, Action method, float min, float max)
 	{
+		// StartCoroutine runs this first step at once, so this run is still the pool's last.
 		IEnumerator self = m_RMPool[m_RMPool.Count - 1];
 		while (true)
 		{

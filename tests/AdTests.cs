@@ -186,7 +186,8 @@ public class AdTests : World
         Run(0.5f);
         AdItem late = Items().Single(i => i._Loading);
         Assert.Equal(200, late._Empty.height);
-        File.WriteAllBytes(picture, bytes);
+        File.WriteAllBytes(picture + ".part", bytes);
+        File.Move(picture + ".part", picture);   // at once, as the retries keep asking for it
         Run(0.2f);
         Assert.False(late._Loading);
         Assert.Equal(200, late.GetComponent<UITexture>().height);

@@ -87,7 +87,7 @@ public class HuntingTests : World
     static float X(GameObject go) { return go.transform.position.x; }
     static bool Heard(string clip) { return UnityHost.Notes.Contains("sound " + clip); }
     static bool On(GameObject go) { return go.GetComponent<Collider2D>().enabled; }
-    static float Heading(Vector2 v) { return Mathf.Atan2(v.y, v.x) * Mathf.Rad2Deg; }
+    static float Heading(Vector2 v) { return (float)System.Math.Atan2(v.y, v.x) * Mathf.Rad2Deg; }
 
     [Fact]
     public void ShootButtonShootsTheArrowAlongTheFacingAndTheArrowTurnsWithItsFlight()
@@ -199,7 +199,7 @@ public class HuntingTests : World
         int ran = 0;
         Assert.True(UnityHost.RunUntil(() =>
         {
-            min = Mathf.Min(min, X(deer)); max = Mathf.Max(max, X(deer));
+            min = System.Math.Min(min, X(deer)); max = System.Math.Max(max, X(deer));
             bool d = deer.GetComponent<Deer>().m_AnimState == Deer.AnimState.Run, p = pig.GetComponent<Pig>().m_AnimState == Pig.AnimState.Run;
             ran |= (d ? 1 : 0) | (p ? 2 : 0) | (rabbit.GetComponent<Rabbit>().m_AnimState == Rabbit.AnimState.Run ? 4 : 0);
             return ran == 7 && !d && !p;

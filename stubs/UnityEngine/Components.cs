@@ -132,7 +132,7 @@ namespace UnityEngine
         {
             if (!isKinematic) velocity += new Vector2(0, Physics2D.gravity.y * gravityScale * dt);
             transform.position += (Vector3)(velocity * dt);
-            if (angularVelocity != 0) transform.Rotate(0, 0, angularVelocity * dt);
+            if (angularVelocity != 0) transform.Rotate(new Vector3(0, 0, angularVelocity * dt));
         }
     }
 
@@ -226,7 +226,6 @@ namespace UnityEngine
         public int GetInteger(string name) { return Get(name) is int ? (int)Get(name) : 0; }
         public void SetFloat(string name, float value) { parameters[name] = value; }
         public float GetFloat(string name) { return Get(name) is float ? (float)Get(name) : 0; }
-        public void SetTrigger(string name) { parameters[name] = true; }
     }
 
     public class AudioClip : Object
