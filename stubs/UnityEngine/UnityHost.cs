@@ -102,6 +102,8 @@ namespace UnityEngine
         // ---- the frame loop ----
         public static void Frame()
         {
+            // What the host destroyed between frames goes before this frame's scripts run.
+            DestroyDue();
             FrameCount++;
             deltaTime = FrameTime;
             now += FrameTime;
@@ -121,8 +123,7 @@ namespace UnityEngine
             coroutines.RemoveAll(c => c.done);
             foreach (MonoBehaviour b in Live()) if (b.started && Runs(b)) Call(b, "LateUpdate", null, false);
             foreach (MonoBehaviour b in Live()) if (b.started && Runs(b)) Call(b, "OnGUI", null, false);
-            foreach (var d in destroys.ToList())
-                if (d.Value <= now + 1e-6) { destroys.Remove(d); DestroyNow(d.Key); }
+            DestroyDue();
             if (pendingLevel != null)
             {
                 string level = pendingLevel;
@@ -131,6 +132,12 @@ namespace UnityEngine
                 foreach (AsyncOperation op in pendingOps) op.isDone = true;
                 pendingOps.Clear();
             }
+        }
+
+        static void DestroyDue()
+        {
+            foreach (var d in destroys.ToList())
+                if (d.Value <= now + 1e-6) { destroys.Remove(d); DestroyNow(d.Key); }
         }
 
         public static void Frames(int count) { for (int i = 0; i < count; i++) Frame(); }
