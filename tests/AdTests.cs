@@ -45,7 +45,7 @@ public class AdTests : World
     void Build(ExportType edition)
     {
         RegisterApp(edition, app => app._AppID = 101);
-        UnityHost.Prefab("Lock/NumLockView", NumLock);
+        RegisterNumLock();
         GameObject item = UnityHost.Prefab("AdItem", () =>
         {
             GameObject go = Obj("AdItem");
@@ -81,31 +81,11 @@ public class AdTests : World
         });
     }
 
-    static GameObject NumLock()
-    {
-        GameObject go = Obj("NumLockView");
-        go.AddComponent<Animator>();
-        NumLockView v = go.AddComponent<NumLockView>();
-        v._Close = Obj("Close", go);
-        v._AddNum1 = Obj("Num1", go).AddComponent<UILabel>();
-        v._AddNum2 = Obj("Num2", go).AddComponent<UILabel>();
-        v._QuePos = Obj("QuePos", go).transform;
-        v._HiEn = Obj("HiEn", go);
-        v._HiCn = Obj("HiCn", go);
-        v._Anses = Enumerable.Range(0, 3).Select(i => Obj("Ans" + i, go)).ToArray();
-        v._AnsNums = v._Anses.Select(a => a.AddComponent<UILabel>()).ToArray();
-        return go;
-    }
-
     /// <summary>A parent reads the sum and presses the right answer.</summary>
     static void PassQuiz()
     {
         Run(0.1f);
-        NumLockView v = UnityEngine.Object.FindObjectOfType<NumLockView>();
-        string sum = (int.Parse(v._AddNum1.text) + int.Parse(v._AddNum2.text)).ToString();
-        GameObject right = v._Anses[Array.FindIndex(v._AnsNums, l => l.text == sum)];
-        UnityHost.Send(right, "OnPress", true);
-        UnityHost.Send(right, "OnPress", false);
+        Answer(UnityEngine.Object.FindObjectOfType<NumLockView>(), true);
         Run(0.7f);
     }
 

@@ -24,35 +24,13 @@ public class ExtrasTests : World
         return r;
     }
 
-    static void NumLockPrefab()
-    {
-        UnityHost.Prefab("Lock/NumLockView", () =>
-        {
-            GameObject go = Obj("NumLockView");
-            go.AddComponent<Animator>();
-            NumLockView v = go.AddComponent<NumLockView>();
-            v._Close = v._HiEn = v._HiCn = Obj("Close", go);
-            v._AddNum1 = Obj("N1", go).AddComponent<UILabel>(); v._AddNum2 = Obj("N2", go).AddComponent<UILabel>();
-            v._QuePos = go.transform; v._Anses = new GameObject[3]; v._AnsNums = new UILabel[3];
-            for (int i = 0; i < 3; i++) v._AnsNums[i] = (v._Anses[i] = Obj("Ans" + i, go)).AddComponent<UILabel>();
-            return go;
-        });
-    }
-
-    static void AnswerRight()
-    {
-        NumLockView v = Object.FindObjectOfType<NumLockView>();
-        string sum = (int.Parse(v._AddNum1.text) + int.Parse(v._AddNum2.text)).ToString();
-        Tap(v._Anses[v._AnsNums.ToList().FindIndex(l => l.text == sum)]);
-    }
-
     static string Track(GameObject go) { TrackEntry t = go.GetComponent<SkeletonAnimation>().state.GetCurrent(0); return t.Animation + ">" + t.Next.Animation; }
 
     [Fact]
     public void RateFromTheThirdStartOkPassesQuizOpensEditionLinkAndResetsCount()
     {
         RegisterApp(ExportType.AmazonFree, a => { a._RateUrlAmazonFree = "amazon-rate"; a._RateUrlGoogleFree = "google-rate"; });
-        NumLockPrefab();
+        RegisterNumLock();
         Clips("button_press");
         Application.systemLanguage = SystemLanguage.Chinese;
         for (int start = 1; start <= 2; start++)
@@ -72,7 +50,7 @@ public class ExtrasTests : World
         Tap(rate.OK);
         Run(0.06f);
         Assert.True(UnityHost.Notes.Contains("sound button_press") && rate.OK.transform.localScale.x > 1); // sound, shake
-        AnswerRight();
+        Answer(Object.FindObjectOfType<NumLockView>(), true);
         Run(1f);
         Assert.Equal(new[] { "amazon-rate" }, Application.OpenedUrls);
         Assert.True(PlayerPrefs.GetInt("RateInterval", 0) == -3 && rate == null);

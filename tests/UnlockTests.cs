@@ -36,20 +36,7 @@ public class UnlockTests : World
             v._EnglishPrice = Obj("Price", v._English).AddComponent<UILabel>();
             return go;
         });
-        UnityHost.Prefab("Lock/NumLockView", () =>
-        {
-            GameObject go = Obj("NumLockView");
-            go.AddComponent<Animator>();
-            NumLockView v = go.AddComponent<NumLockView>();
-            v._Close = Obj("Close", go);
-            v._AddNum1 = Obj("Num1", go).AddComponent<UILabel>();
-            v._AddNum2 = Obj("Num2", go).AddComponent<UILabel>();
-            v._QuePos = Obj("QuePos", go).transform;
-            v._HiEn = Obj("HiEn", go); v._HiCn = Obj("HiCn", go);
-            v._Anses = new[] { Obj("Ans0", go), Obj("Ans1", go), Obj("Ans2", go) };
-            v._AnsNums = v._Anses.Select(a => a.AddComponent<UILabel>()).ToArray();
-            return go;
-        });
+        RegisterNumLock();
         UnityHost.Scene(() =>
         {
             Obj("Main Camera", null, "MainCamera").AddComponent<Camera>();
@@ -78,14 +65,6 @@ public class UnlockTests : World
     }
 
     static NumLockView Quiz() { UnityHost.Frame(); return Object.FindObjectOfType<NumLockView>(); }
-
-    static void Answer(NumLockView quiz, bool right)
-    {
-        int sum = int.Parse(quiz._AddNum1.text) + int.Parse(quiz._AddNum2.text);
-        GameObject ans = quiz._Anses.First(a => (a.GetComponent<UILabel>().text == sum.ToString()) == right);
-        UnityHost.Send(ans, "OnPress", true);
-        UnityHost.Send(ans, "OnPress", false);
-    }
 
     static void Again() { Assert.Empty(UnityHost.Exceptions); UnityHost.Reset(); }
 

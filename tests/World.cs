@@ -48,6 +48,34 @@ public abstract class World : IDisposable
         return go;
     }
 
+    /// <summary>The parental quiz's prefab, under Resources "Lock/NumLockView".</summary>
+    protected static void RegisterNumLock()
+    {
+        UnityHost.Prefab("Lock/NumLockView", () =>
+        {
+            GameObject go = Obj("NumLockView");
+            go.AddComponent<Animator>();
+            NumLockView v = go.AddComponent<NumLockView>();
+            v._Close = Obj("Close", go);
+            v._AddNum1 = Obj("Num1", go).AddComponent<UILabel>();
+            v._AddNum2 = Obj("Num2", go).AddComponent<UILabel>();
+            v._QuePos = Obj("QuePos", go).transform;
+            v._HiEn = Obj("HiEn", go); v._HiCn = Obj("HiCn", go);
+            v._Anses = new[] { Obj("Ans0", go), Obj("Ans1", go), Obj("Ans2", go) };
+            v._AnsNums = System.Array.ConvertAll(v._Anses, a => a.AddComponent<UILabel>());
+            return go;
+        });
+    }
+
+    /// <summary>A parent reads the sum and presses a right or a wrong answer, then lets go.</summary>
+    protected static void Answer(NumLockView quiz, bool right)
+    {
+        int sum = int.Parse(quiz._AddNum1.text) + int.Parse(quiz._AddNum2.text);
+        GameObject ans = System.Array.Find(quiz._Anses, a => (a.GetComponent<UILabel>().text == sum.ToString()) == right);
+        UnityHost.Send(ans, "OnPress", true);
+        UnityHost.Send(ans, "OnPress", false);
+    }
+
     /// <summary>A finger presses the object and lets go.</summary>
     protected static void Tap(GameObject go)
     {

@@ -49,6 +49,11 @@ public abstract class UITweener : MonoBehaviour
         tween.enabled = true;
         return tween;
     }
+    /// <summary>A tween begun with no duration takes its end value at once.</summary>
+    protected void EndIfInstant()
+    {
+        if (duration <= 0) { Apply(1); enabled = false; }
+    }
     void ResetState() { factor = 0; direction = 1; wait = -1; }
 }
 
@@ -85,7 +90,7 @@ public class TweenAlpha : UITweener
         TweenAlpha t = Begin<TweenAlpha>(go, duration);
         t.from = t.value;
         t.to = alpha;
-        if (duration <= 0) { t.Apply(1); t.enabled = false; }
+        t.EndIfInstant();
         return t;
     }
 }
@@ -101,7 +106,7 @@ public class TweenScale : UITweener
         TweenScale t = Begin<TweenScale>(go, duration);
         t.from = go.transform.localScale;
         t.to = scale;
-        if (duration <= 0) { t.Apply(1); t.enabled = false; }
+        t.EndIfInstant();
         return t;
     }
 }
@@ -117,7 +122,7 @@ public class TweenPosition : UITweener
         TweenPosition t = Begin<TweenPosition>(go, duration);
         t.from = go.transform.localPosition;
         t.to = pos;
-        if (duration <= 0) { t.Apply(1); t.enabled = false; }
+        t.EndIfInstant();
         return t;
     }
 }
