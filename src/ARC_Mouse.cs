@@ -27,6 +27,8 @@ public class ARC_Mouse : MonoBehaviour
 		WaitEnd
 	}
 	private State _State=State.DownIdle;
+	// Counts state entries, so a delayed change is dropped once the state has been set again.
+	private int _StateCount;
 	public State m_State
 	{
 		get
@@ -36,6 +38,7 @@ public class ARC_Mouse : MonoBehaviour
 		// Entering a state runs its setup even if the value is unchanged.
 		set
 		{
+			int count=++_StateCount;
 			switch(value)
 			{
 			case State.WalkDown:
@@ -81,7 +84,10 @@ public class ARC_Mouse : MonoBehaviour
 				m_Hole.SetActive(true);
 				App.Mgr.MgrTool.YieldMethod(delegate
 				{
-					m_State=State.WalkUp;
+					if(count==_StateCount)
+					{
+						m_State=State.WalkUp;
+					}
 				},Random.Range(1,3.0f));
 				break;
 
@@ -91,7 +97,10 @@ public class ARC_Mouse : MonoBehaviour
 				_Transform.Translate(Vector3.up*1.55f);
 				App.Mgr.MgrTool.YieldMethod(delegate
 				{
-					m_State=State.Down;
+					if(count==_StateCount)
+					{
+						m_State=State.Down;
+					}
 				},Random.Range(1.5f,3.5f));
 				break;
 
@@ -131,6 +140,8 @@ public class ARC_Mouse : MonoBehaviour
 
 	private Vector3 _StartPos;
 
+	private Transform _StartParent;
+
 	private Transform _Prince;
 
 	private SpriteRenderer _Sprite;
@@ -145,6 +156,7 @@ public class ARC_Mouse : MonoBehaviour
 		_Animator=GetComponent<Animator>();
 		_Transform=transform;
 		_StartPos=_Transform.localPosition;
+		_StartParent=_Transform.parent;
 		// Drops a trail piece every 0.5 s while digging.
 		App.Mgr.MgrTool.RandomMethod(gameObject,delegate
 		{
@@ -194,11 +206,15 @@ public class ARC_Mouse : MonoBehaviour
 		if(m_State==State.DownIdle)
 		{
 			m_State=State.WalkDown;
+			int count=_StateCount;
 			App.Mgr.MgrAudio.Play("mouse_touch",false,1.0f,1.0f);
 			App.Mgr.MgrTool.YieldMethod(delegate
 			{
-				// Digging lasts 5 s and then the mouse surfaces.
-				m_State=State.UpIdle;
+				// Digging lasts 5 s and then the mouse surfaces, unless it was reset meanwhile.
+				if(count==_StateCount)
+				{
+					m_State=State.UpIdle;
+				}
 			},5.0f);
 		}
 	}
@@ -279,12 +295,15 @@ public class ARC_Mouse : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Puts the holes and trail back under the mouse and destroys every trail piece.
+	/// Puts the mouse back upright at its start, the holes and trail back under it, and destroys
+	/// every trail piece.
 	/// </summary>
 	public void Reset()
 	{
 		m_State=State.DownIdle;
+		_Transform.parent=_StartParent;
 		_Transform.localPosition=_StartPos;
+		_Transform.rotation=Quaternion.identity;
 		m_Hole.transform.parent=_Transform;
 		m_Hole.transform.localPosition=Vector3.zero;
 		m_Hole.SetActive(false);

@@ -105,7 +105,7 @@ public class AdButton : MonoBehaviour
                     }
                 }
 
-                if (AdView._MaxNum != 0)
+                if (AdView._MaxNum != 0 && appIDs.Count > 0)
                 {
                     while (appIDs.Count > AdView._MaxNum)
                     {

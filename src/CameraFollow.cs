@@ -41,10 +41,10 @@ public class CameraFollow : MonoBehaviour
 
     void FollowTarget()
     {
-        // t grows with Time.time and Lerp clamps it to 1, so after 1/smooth seconds the camera
-        // snaps to target plus offset. m_Target must be assigned.
-        float x = Mathf.Lerp(_Transform.position.x, m_Target.position.x, Time.time * m_XSmooth) + m_XOffset;
-        float y = Mathf.Lerp(_Transform.position.y, m_Target.position.y, Time.time * m_YSmooth) + m_YOffset;
+        // Each frame the camera closes smooth times the frame time of its gap to target plus offset.
+        // m_Target must be assigned.
+        float x = Mathf.Lerp(_Transform.position.x, m_Target.position.x + m_XOffset, Time.deltaTime * m_XSmooth);
+        float y = Mathf.Lerp(_Transform.position.y, m_Target.position.y + m_YOffset, Time.deltaTime * m_YSmooth);
         if (_Limit)
         {
             // Max is applied before min, so min wins if the bounds cross.

@@ -8,13 +8,14 @@ public class DragItem : MonoBehaviour
 	/// Scales screen-pixel drag deltas to a 768-high layout; at 1536 px tall, a 10 px drag moves 5
 	/// units.
 	/// </summary>
-	private float MoveRatio = 768f/UnityEngine.Screen.height; //Fix X,Y at different resolutions
+	private float MoveRatio; //Fix X,Y at different resolutions
 	private Vector3 _TempPos;									
 	protected Transform _Transform;
 	protected virtual void Awake ()
 	{
 
 		_Transform = transform;
+		MoveRatio = 768f/UnityEngine.Screen.height;
 		_TempPos=Vector3.zero;
 	}
 

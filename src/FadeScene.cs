@@ -33,15 +33,16 @@ public class FadeScene : MonoBehaviour {
         _Color.a = startA;
         _Dir = dir;
 
-		_Tex = new Texture2D(1, 1);
+		if (_Tex == null) _Tex = new Texture2D(1, 1);
         _Tex.SetPixel(0, 0, Color.white);
         _Tex.Apply();
     }
 
     void OnGUI()
     {
-        // Alpha moves 3 per second, so a full fade takes about a third of a second.
-        _Color.a += _Dir * 3 * Time.deltaTime;
+        // Alpha moves 3 per second, once a frame on the repaint, so a full fade takes about a third
+        // of a second.
+        if (Event.current.type == EventType.Repaint) _Color.a += _Dir * 3 * Time.deltaTime;
         _Color.a = Mathf.Clamp01(_Color.a);
         GUI.color = _Color;
         GUI.DrawTexture(new Rect(0, 0, Screen.width, Screen.height), _Tex);

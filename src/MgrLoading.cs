@@ -59,6 +59,7 @@ public class MgrLoading : MonoBehaviour
 		{
 			Debug.LogError(_Stream.error);
 		}
+		_Stream.Dispose();
 
 
 

@@ -57,8 +57,7 @@ public class Prince : MonoBehaviour {
 				}
 			}
 		}, 5, 10);
-		// Subscribed here but never removed, so the static event keeps a reference after this
-		// object is destroyed.
+		// Subscribed here and removed in OnDestroy.
 		ActionButton.ActionEvent += ActionBegin;
 		m_CheckUnlock = App.Mgr.MgrScene.GetComponent<CheckUnlock>();
 	}
@@ -224,6 +223,11 @@ public class Prince : MonoBehaviour {
 	private void OnDisable()
 	{
 		FingerGestures.OnFingerDown -= OnFingerDown;
+	}
+
+	private void OnDestroy()
+	{
+		ActionButton.ActionEvent -= ActionBegin;
 	}
 	
 	private void OnFingerDown(int fingerIndex, Vector2 fingerPos)

@@ -129,6 +129,9 @@ public class Shake : MonoBehaviour
 				App.Mgr.MgrAudio.MultPlay("grass_down",1,1).volume = v;
 			}
 			App.Mgr.MgrTool.YieldMethod(()=>{
+				// Only fades out if the item was not put back on its hook in the meantime.
+				if (_State != State.Fall)
+					return;
 				TweenAlpha.Begin(gameObject,0.5f,0);
 				collider2D.enabled = false;
 				rigidbody2D.isKinematic = true;

@@ -31,13 +31,18 @@ public class VisibleEvent : MonoBehaviour
     {
         if (BecameInvisibleEvent != null)
         {
-            // Exceptions from invisible handlers are swallowed. Visible handlers are not guarded.
-            try
+            // An exception from one invisible handler is logged and the others still run. Visible
+            // handlers are not guarded.
+            foreach (Action handler in BecameInvisibleEvent.GetInvocationList())
             {
-                BecameInvisibleEvent();
-            }
-            catch (Exception)
-            {
+                try
+                {
+                    handler();
+                }
+                catch (Exception e)
+                {
+                    Debug.LogException(e);
+                }
             }
         }
     }

@@ -141,6 +141,16 @@ public class AdTests : World
     }
 
     [Fact]
+    public void RandomTypeWithNoOtherAppShowsNoPictureButStillListens()
+    {
+        Serve(json => json.Replace("\"Type\": 0", "\"Type\": 1").Replace("https://apps.example/google/102", "").Replace("https://apps.example/google/103", ""));
+        Build(ExportType.GoogleFree);
+        Run(0.5f);
+        Assert.False(button._Tween.enabled);
+        Assert.NotNull(UIEventListener.Get(button._Button).onClick);
+    }
+
+    [Fact]
     public void ASingleAppIsCentredWithScrollingOff()
     {
         Serve();

@@ -140,20 +140,27 @@ public class ArmouryArcheryTests : World
         Assert.Equal(0, bg.m_BgNear1.position.x, 3);
     }
 
-    [Fact]
-    public void MouseDigsWithItsTrailSurfacesGoesDownAndResetsOutOfSight()
+    // The digging mouse on the first page at x, its start hole there too, the prince 4 to its left.
+    ARC_Mouse Mouse(float x)
     {
         ARC_Mouse mouse = null;
         GameObject road = UnityHost.Prefab("Road", () => Sprite("Road"));
         Forest(m =>
         {
-            prince.transform.position = new Vector3(-3, 0);
-            GameObject go = Sprite("Mouse", m.m_BG.m_BgNear1.gameObject, 1);
+            prince.transform.position = new Vector3(x - 4, 0);
+            GameObject go = Sprite("Mouse", m.m_BG.m_BgNear1.gameObject, x);
             go.AddComponent<Animator>(); mouse = go.AddComponent<ARC_Mouse>();
-            mouse.m_Road = road; mouse.m_StartHole = Sprite("StartHole", null, 1);
+            mouse.m_Road = road; mouse.m_StartHole = Sprite("StartHole", null, x);
             mouse.m_MoveRoad = Sprite("MoveRoad", go); mouse.m_Hole = Sprite("Hole", go); mouse.m_Hole2 = Sprite("Hole2", go);
             mouse.m_Page1 = m.m_BG.m_BgNear1; mouse.m_Page2 = m.m_BG.m_BgNear2;
         });
+        return mouse;
+    }
+
+    [Fact]
+    public void MouseDigsWithItsTrailSurfacesGoesDownAndResetsOutOfSight()
+    {
+        ARC_Mouse mouse = Mouse(1);
         Func<int> trail = () => UnityEngine.Object.FindObjectsOfType<SpriteRenderer>().Count(r => r.name == "Road(Clone)");
         UnityHost.Send(mouse.gameObject, "OnClick");
         Run(4.9f);
@@ -171,6 +178,28 @@ public class ArmouryArcheryTests : World
         UnityHost.Send(mouse.gameObject, "OnBecameInvisible");
         Run(0.1f);
         Assert.True(mouse.m_State == ARC_Mouse.State.DownIdle && trail() == 0 && !mouse.m_Hole2.activeSelf);
+    }
+
+    [Fact]
+    public void ResetPutsTheMouseBackUprightOnItsPageAndDropsItsPendingMoves()
+    {
+        ARC_Mouse mouse = Mouse(40);   // digs on into the second page
+        Transform page1 = mouse.transform.parent;
+        UnityHost.Send(mouse.gameObject, "OnClick");
+        Run(3);
+        Assert.True(mouse.transform.parent == mouse.m_Page2 && mouse.transform.rotation.eulerAngles.z != 0);
+        UnityHost.Send(mouse.m_StartHole, "OnBecameInvisible");   // the prince is left of the start hole
+        Assert.True(mouse.transform.parent == page1 && mouse.transform.rotation.eulerAngles.z == 0);
+        Assert.Equal(40, mouse.transform.position.x, 3);
+        Run(2.5f);   // past the first dig's end
+        Assert.Equal(ARC_Mouse.State.DownIdle, mouse.m_State);
+
+        UnityHost.Send(mouse.gameObject, "OnClick");
+        Run(5.1f);
+        Assert.Equal(ARC_Mouse.State.UpIdle, mouse.m_State);
+        UnityHost.Send(mouse.m_StartHole, "OnBecameInvisible");
+        Run(7);   // past surfacing and walking up
+        Assert.True(mouse.m_State == ARC_Mouse.State.DownIdle && mouse.GetComponent<Animator>().currentState == "Idle");
     }
 
     [Fact]
@@ -233,7 +262,7 @@ public class ArmouryArcheryTests : World
         UnityHost.Send(h.m_SceneHorse, "OnBecameInvisible"); // the ridden horse is still in view
         Assert.Equal(HorseRoot.State.LostControl, h.m_State);
         prince.transform.position = new Vector3(-40, 0);
-        Run(0.1f);
+        Run(1);   // the camera follows him off the horses
         UnityHost.Send(target, "OnBecameInvisible");
         Assert.True(h.m_State == HorseRoot.State.Wait && target.transform.position.x == 3 && Button(h) == ActionButton.State.Disappear);
     }

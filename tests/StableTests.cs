@@ -197,7 +197,7 @@ public class StableTests : World
     {
         Load();
         prince.transform.position = new Vector3(50, 0);
-        Run(1);
+        Run(10);   // the camera closes on the prince
         Assert.Equal(1 + (50 - 20) * 0.04f, bg.transform.localPosition.x, 3);
         Assert.Equal(92.9f, X(page1), 2);
         Assert.Equal(46.45f, X(page2), 2);

@@ -80,6 +80,7 @@ namespace UnityEngine
     {
         public static void Log(object message) { UnityHost.Log(message == null ? "Null" : message.ToString()); }
         public static void LogError(object message) { UnityHost.Log("Error: " + message); }
+        public static void LogException(Exception exception) { UnityHost.Log("Exception: " + exception); }
     }
 
     public static class LayerMask
@@ -151,6 +152,15 @@ namespace UnityEngine
     }
 
     public class Mesh : Object { }
+
+    /// <summary>The GUI event OnGUI is called for; each frame has a layout and then a repaint.</summary>
+    public class Event
+    {
+        public static Event current;
+        public EventType type;
+    }
+
+    public enum EventType { Layout, Repaint }
 
     public static class GUI
     {

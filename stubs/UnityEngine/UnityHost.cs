@@ -122,7 +122,11 @@ namespace UnityEngine
             }
             coroutines.RemoveAll(c => c.done);
             foreach (MonoBehaviour b in Live()) if (b.started && Runs(b)) Call(b, "LateUpdate", null, false);
-            foreach (MonoBehaviour b in Live()) if (b.started && Runs(b)) Call(b, "OnGUI", null, false);
+            foreach (EventType type in new[] { EventType.Layout, EventType.Repaint })
+            {
+                Event.current = new Event { type = type };
+                foreach (MonoBehaviour b in Live()) if (b.started && Runs(b)) Call(b, "OnGUI", null, false);
+            }
             DestroyDue();
             if (pendingLevel != null)
             {
