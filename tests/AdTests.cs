@@ -4,7 +4,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Cross-promotion ads (job 13) against the stand-in ad server, reached through http_proxy.</summary>
+/// <summary>Cross-promotion ads against the stand-in ad server, reached through http_proxy.</summary>
 public class AdTests : World
 {
     readonly string savedProxy = Environment.GetEnvironmentVariable("http_proxy");

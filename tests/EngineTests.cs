@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The managers App makes (issue 2): MgrTool's timed calls, MgrAudio, MgrBundle.</summary>
+/// <summary>The managers App makes: MgrTool's timed calls, MgrAudio, MgrBundle.</summary>
 public class ManagerTests : World
 {
     public ManagerTests() { RegisterApp(); }

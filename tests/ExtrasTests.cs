@@ -5,7 +5,7 @@ using Spine.Unity;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 14-18: rate prompt, back key and Home, sound events, UI helpers, Spine rotate timeline.</summary>
+/// <summary>The rate prompt, back key and Home, sound events, UI helpers, Spine rotate timeline.</summary>
 public class ExtrasTests : World
 {
     // ---- 14: Rate ----

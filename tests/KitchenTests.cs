@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 7: the Kitchen, built as its scene holds it and loaded as the castle loads it.</summary>
+/// <summary>The Kitchen, built as its scene holds it and loaded as the castle loads it.</summary>
 public class KitchenTests : World
 {
     KIT_Prince prince; Animator anim; Collider2D range, ground;

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The start (job 1) and level loading (job 2), as the example runs them.</summary>
+/// <summary>The start and level loading, as the example runs them.</summary>
 public class StartTests : World
 {
     MS_Title title;
