@@ -14,7 +14,7 @@ public class AdButton : MonoBehaviour
         {
             int appID = 0;
 
-            SwithAdress();
+            SwitchAddress();
 
             yield return new WaitForSeconds(0.1f);
 
@@ -200,7 +200,7 @@ public class AdButton : MonoBehaviour
         UIEventListener.Get(_Button).onClick += OnClick;
     }
 
-    void SwithAdress()
+    void SwitchAddress()
     {
 
         switch (App.Mgr._ExportType)

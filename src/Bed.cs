@@ -36,7 +36,7 @@ public class Bed : MonoBehaviour
       if (rate < 0.5f)
         m_Bird.Play("Bird");
       else
-        m_Cat.m_Stste = Cat.State.Appear;
+        m_Cat.m_State = Cat.State.Appear;
       App.Mgr.MgrTool.YieldMethod(() =>
       {
         _Prince.WakeUp();

@@ -16,7 +16,7 @@ public class Cat : MonoBehaviour
   private Animator _Animator;
   private Transform _Transform;
   
-  public State m_Stste
+  public State m_State
   {
     set 
     {

@@ -54,10 +54,10 @@ public class HorseRoot : MonoBehaviour {
     private Animator _Animator;
     private CameraFollow _CameraFollow;
     private Transform _Transform;
-    private SpriteRenderer _SHVisible;
+    private SpriteRenderer _SceneHorseVisible;
     
 	private void Start () {
-        _SHVisible = m_SceneHorse.GetComponent<SpriteRenderer>();
+        _SceneHorseVisible = m_SceneHorse.GetComponent<SpriteRenderer>();
         _Transform = m_HorseTarget.transform;
         _StartPos = _Transform.localPosition;
         _StartScale = _Transform.localScale;
@@ -96,7 +96,7 @@ public class HorseRoot : MonoBehaviour {
 
         VisibleEvent.Get(m_Visible.gameObject).BecameInvisibleEvent += delegate()
         {
-            if (m_State == State.LostControl && !_SHVisible.isVisible)
+            if (m_State == State.LostControl && !_SceneHorseVisible.isVisible)
             {
                 m_HorseTarget.transform.localPosition = _StartPos;
                 m_HorseTarget.transform.localScale = Vector3.one;

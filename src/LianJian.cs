@@ -14,14 +14,14 @@ public class LianJian : MonoBehaviour {
 
     private Animator _SuiCongAnim;
     private Prince _Prince;
-    private int _num;
-    private SpriteRenderer _Jian2R;
-    private SpriteRenderer _WuR;
+    private int _Variant;
+    private SpriteRenderer _Jian2Render;
+    private SpriteRenderer _WuRender;
     private bool _CanIdle = true;
     private void Start()
     {
-        _Jian2R = m_Jian2.GetComponent<SpriteRenderer>();
-        _WuR = m_WuQiJia.GetComponent<SpriteRenderer>();
+        _Jian2Render = m_Jian2.GetComponent<SpriteRenderer>();
+        _WuRender = m_WuQiJia.GetComponent<SpriteRenderer>();
         m_Jian2.SetActive(false);
        _SuiCongAnim = m_SuiCong.GetComponent<Animator>();
        _Prince = (App.Mgr.MgrScene as MS_ARC).m_Prince.GetComponent<Prince>();
@@ -39,7 +39,7 @@ public class LianJian : MonoBehaviour {
     private void Reset()
     {
         // Only variant 1 leaves the second sword showing, so only that case fades it out.
-        if (_num == 1)
+        if (_Variant == 1)
         {
             TweenAlpha.Begin(m_Jian2, 0.3f, 0);
             App.Mgr.MgrTool.YieldMethod(delegate
@@ -74,19 +74,19 @@ public class LianJian : MonoBehaviour {
             {
                 // The int overload excludes 4, so the result is 1 to 3, selecting the prefabs
                 // LianJian1 through LianJian3.
-                _num = Random.Range(1, 4);
-                App.Mgr.MgrPrefab.Create(gameObject, "LianJian"+_num, delegate(GameObject LianJian)
+                _Variant = Random.Range(1, 4);
+                App.Mgr.MgrPrefab.Create(gameObject, "LianJian"+_Variant, delegate(GameObject LianJian)
                 {                 
                     m_SuiCong.SetActive(false); 
                     App.Mgr.MgrPrefab.UnloadImmediate(go);
                     float animtime;
                     // These durations must match each prefab's animation length. Variant 2 runs
                     // 1.8 s and the others 1.6 s.
-                    if (_num == 1)
+                    if (_Variant == 1)
                     {
                         animtime = 1.6f;
                     }
-                    else if (_num == 2)
+                    else if (_Variant == 2)
                     {
                         animtime = 1.8f;
                     }
@@ -101,7 +101,7 @@ public class LianJian : MonoBehaviour {
                         _Prince.ActionEnd();
                         _CanIdle = true;
                         App.Mgr.MgrPrefab.UnloadImmediate(LianJian);
-                        if (_num == 1)
+                        if (_Variant == 1)
                         {
                             m_Jian2.SetActive(true);
                             m_Jian2.GetComponent<SpriteRenderer>().color = Color.white;

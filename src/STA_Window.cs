@@ -13,9 +13,9 @@ public class STA_Window : MonoBehaviour
 
 	private float _MoveWidth=1.2f;
 
-	private float _X;
+	private float _BGOffset;
 
-	private float _Y;
+	private float _CameraOffset;
 
 	private float _Rate;
 
@@ -33,11 +33,11 @@ public class STA_Window : MonoBehaviour
 
 	void Update()
 	{
-		_Y=_CameraTra.position.x-_Transform.position.x;
+		_CameraOffset=_CameraTra.position.x-_Transform.position.x;
 		// For example, a camera 10 units right of the window moves the background 0.4 right of its
 		// start.
-		_X=_Y*_Rate;
-		float realX=_X+_StartX;
+		_BGOffset=_CameraOffset*_Rate;
+		float realX=_BGOffset+_StartX;
 		m_BGTra.localPosition=new Vector3(realX,m_BGTra.localPosition.y);
 	}
 

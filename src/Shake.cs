@@ -27,7 +27,7 @@ public class Shake : MonoBehaviour
 	
 	private Animator _Animator;
 
-	private Collider2D _PrinceColider;
+	private Collider2D _PrinceCollider;
 
 	private Transform _Transform;
 	private Vector3 _StartPos;
@@ -41,7 +41,7 @@ public class Shake : MonoBehaviour
 		_StartPos = _Transform.position;
 		_Prince = (App.Mgr.MgrScene as MS_KIT).m_Prince.GetComponent<Prince>();
 		_State = State.Hang;
-		_PrinceColider = FindObjectOfType<KIT_Prince>().collider2D;
+		_PrinceCollider = FindObjectOfType<KIT_Prince>().collider2D;
 		// Kinematic until released, so gravity 1.5 only applies after the second tap.
 		rigidbody2D.gravityScale = 1.5f;
 		rigidbody2D.isKinematic = true;
@@ -138,7 +138,7 @@ public class Shake : MonoBehaviour
 				_State = State.Disappear;
 			},2);
 			// After the first bounce on the ground the item no longer collides with the prince.
-			Physics2D.IgnoreCollision(collider2D,_PrinceColider);
+			Physics2D.IgnoreCollision(collider2D,_PrinceCollider);
 		}
 		else if (other.collider.tag == "Prince")
 		{
@@ -146,7 +146,7 @@ public class Shake : MonoBehaviour
 			{
 				// Toggling the collider off and on after ignoring the prince makes physics drop
 				// the existing contact.
-				Physics2D.IgnoreCollision(collider2D,_PrinceColider);
+				Physics2D.IgnoreCollision(collider2D,_PrinceCollider);
 				collider2D.enabled = false;
 				collider2D.enabled = true;
 			},0.3f);
@@ -161,7 +161,7 @@ public class Shake : MonoBehaviour
 		_Transform.rotation = Quaternion.identity;
 		TweenAlpha.Begin(gameObject,0.3f,1);
 		collider2D.enabled = true;
-		Physics2D.IgnoreCollision(collider2D,_PrinceColider,false);
+		Physics2D.IgnoreCollision(collider2D,_PrinceCollider,false);
 		if (_ObjectType == ObjectType.RopeVege)
 		{
 			TweenAlpha.Begin(_Transform.GetChild(0).gameObject,0.3f,1);

@@ -31,14 +31,14 @@ public class UIViewport : MonoBehaviour
 		// null when no camera is tagged MainCamera.
 		if (topLeft != null && bottomRight != null)
 		{
-			Vector3 temp = sourceCamera.WorldToScreenPoint(topLeft.position);
-			Vector3 bottomLeft = sourceCamera.WorldToScreenPoint(bottomRight.position);
+			Vector3 screenTopLeft = sourceCamera.WorldToScreenPoint(topLeft.position);
+			Vector3 screenBottomRight = sourceCamera.WorldToScreenPoint(bottomRight.position);
 
 			// Viewport rect in 0..1 screen fractions, anchored at the bottom-left. For example, on
 			// a 1000px-wide screen, topLeft at x=200 and bottomRight at x=700 give x 0.2 and width
 			// 0.5.
-			Rect rect = new Rect(temp.x / Screen.width, bottomLeft.y / Screen.height,
-				(bottomLeft.x - temp.x) / Screen.width, (temp.y - bottomLeft.y) / Screen.height);
+			Rect rect = new Rect(screenTopLeft.x / Screen.width, screenBottomRight.y / Screen.height,
+				(screenBottomRight.x - screenTopLeft.x) / Screen.width, (screenTopLeft.y - screenBottomRight.y) / Screen.height);
 
 			// Ortho size scales with the rect height, so fullSize 2 and height 0.5 give 1.
 			float size = fullSize * rect.height;
