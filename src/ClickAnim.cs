@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using UnityEngine;
 
 [AddComponentMenu("Norvalia/ClickAnim")]
@@ -53,5 +52,4 @@ public class ClickAnim : MonoBehaviour
 		}
 	}
 
-    static Dictionary<string, int> db;
 }

@@ -1,11 +1,9 @@
-using System.Collections.Generic;
 using UnityEngine;
 [AddComponentMenu("Norvalia/ClickAnimStay")]
 public class ClickAnimStay : MonoBehaviour {
     private GameObject _Go = null;
     public GameObject m_Origin;
     public string m_AnimName; 
-    private static Dictionary<string, int> df;
     void OnClick()
     {
         // No click lock. Once the origin is hidden, further clicks do nothing.

@@ -15,7 +15,7 @@ public class FadeScene : MonoBehaviour {
             // Unity's overloaded bool test is false once the object is destroyed, so a fresh
             // overlay is created after that.
             if (_Fade) return _Fade;
-            _Fade = new GameObject("Fade Scene") { name = "Fade Scene" }.AddComponent<FadeScene>();
+            _Fade = new GameObject("Fade Scene").AddComponent<FadeScene>();
 
             return _Fade;
         }

@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 
 /// <summary>
@@ -25,7 +24,7 @@ public class Fat : MonoBehaviour
         _CatAnim = m_Cat.GetComponent<Animator>();
         _PrinceTra = (App.Mgr.MgrScene as MS_KIT).m_Prince.transform;
 
-        App.Mgr.MgrTool.RandomMethod(gameObject, new Action(() => 
+        App.Mgr.MgrTool.RandomMethod(gameObject, () => 
         {
             // Random idles are skipped while the cat is in the wine state (2), so they never
             // interrupt it.
@@ -33,7 +32,7 @@ public class Fat : MonoBehaviour
             {
                 _CatAnim.Play("Idle");
             }
-        }), 3f, 15f);
+        }, 3f, 15f);
     }
 
     private void Update()
@@ -57,21 +56,21 @@ public class Fat : MonoBehaviour
 
     private void ActionBegin()
     {
-        App.Mgr.MgrTool.YieldMethod(new Action(() => 
+        App.Mgr.MgrTool.YieldMethod(() => 
         {
             m_Button.SetActive(false);
 
-            App.Mgr.MgrTool.YieldMethod(new Action(() => 
+            App.Mgr.MgrTool.YieldMethod(() => 
             {
                 m_Button.SetActive(true);
-            }), 1f);
-        }), 0.3f);
+            }, 1f);
+        }, 0.3f);
 
         // The wine appears at 0.5s, after the button has hidden at 0.3s and before it returns at
         // 1.3s.
-        App.Mgr.MgrTool.YieldMethod(new Action(() => 
+        App.Mgr.MgrTool.YieldMethod(() => 
         {
             m_Wine.SetActive(true);
-        }), 0.5f);
+        }, 0.5f);
     }
 }

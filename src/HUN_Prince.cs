@@ -105,7 +105,7 @@ public class HUN_Prince : Prince
 		_ArrowRig.mass = Random.Range(0.3f, 0.8f);
 		// Relative force pushes along the arrow's own right axis, so the rotation set above picks
 		// the launch direction.
-		_ArrowRig.AddRelativeForce((Vector2)(Vector3.right * 5),ForceMode2D.Impulse);
+		_ArrowRig.AddRelativeForce(Vector3.right * 5,ForceMode2D.Impulse);
 		TweenScale.Begin(m_Arrow, 1, 0.6f*Vector3.one);
 		App.Mgr.MgrAudio.Play("arrow");
 	}

@@ -16,10 +16,10 @@ public class SEL_Prince : MonoBehaviour {
     public Vector2 m_SecondFloorLimit;
 
     /// <summary>
-    /// A Vector3 cast to Vector2, so only X and Y are kept; applied as localPosition after the
+    /// A Vector3 converted to Vector2, so only X and Y are kept; applied as localPosition after the
     /// stairs scene.
     /// </summary>
-    public Vector2 m_SecondStartPos = (Vector3)new Vector3(-2400, 3000);
+    public Vector2 m_SecondStartPos = new Vector3(-2400, 3000);
 	public Vector2 m_FirstStartPos = new Vector2(-11.76f,-23.45f);
 
 	public float m_WalkSpeed = 3f;
@@ -163,7 +163,7 @@ public class SEL_Prince : MonoBehaviour {
             return;
         }
 
-        if (pos.x > base.transform.position.x)
+        if (pos.x > transform.position.x)
         {
             m_Direction = Vector3.right;
         }
@@ -229,7 +229,7 @@ public class SEL_Prince : MonoBehaviour {
     /// </summary>
     void WalkTo(Vector3 pos, string oncomplete = null)
     {
-        if (pos.x > base.transform.position.x)
+        if (pos.x > transform.position.x)
         {
             m_Direction = Vector3.right;
         }

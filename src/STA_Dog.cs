@@ -30,10 +30,10 @@ public class STA_Dog : MonoBehaviour
 
 	private void Start()
 	{
-		_Transform=base.transform;
+		_Transform=transform;
 		_StartPos=_Transform.position;
-		_Sprite=base.GetComponent<SpriteRenderer>();
-		_Animator=base.GetComponent<Animator>();
+		_Sprite=GetComponent<SpriteRenderer>();
+		_Animator=GetComponent<Animator>();
 		_DogRoot=_Transform.parent.GetComponent<DogRoot>();
 		_Prince=(App.Mgr.MgrScene as MS_STA).m_Prince.GetComponent<STA_Prince>();
 		_Camera=Camera.main.GetComponent<CameraFollow>();

@@ -1,7 +1,6 @@
 using UnityEngine;
 
 using System;
-using System.Runtime.CompilerServices;
 
 [AddComponentMenu("Norvalia/VisibleEvent")]
 public class VisibleEvent : MonoBehaviour
